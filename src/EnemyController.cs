@@ -57,8 +57,7 @@ public class EnemyController : MonoBehaviour
             isAttacking = false;
         }
 
-        // This check runs after the player check and overwrites isAttacking, so in the end only
-        // being near the tower stops movement.
+        // Being near the tower also stops movement, keeping the player check's result otherwise.
         if(Vector2.Distance(transform.position, tower.transform.position) <= 2f)
         {
             if(Time.time >= nextAtkTime)
@@ -67,10 +66,6 @@ public class EnemyController : MonoBehaviour
                 nextAtkTime = Time.time + atkRate;
             }
             isAttacking = true;
-        }
-        else
-        {
-            isAttacking = false;
         }
         TrackingTarget();
     }

@@ -58,8 +58,7 @@ public class EnemyController2 : MonoBehaviour
             isAttacking = false;
         }
 
-        // This runs after the player check and overwrites isAttacking, so only being near the
-        // tower stops movement.
+        // Being near the tower also stops movement, keeping the player check's result otherwise.
         if(Vector2.Distance(transform.position, tower.transform.position) <= 2f)
         {
             if(Time.time >= nextAtkTime)
@@ -68,10 +67,6 @@ public class EnemyController2 : MonoBehaviour
                 nextAtkTime = Time.time + atkRate;
             }
             isAttacking = true;
-        }
-        else
-        {
-            isAttacking = false;
         }
         TrackingTarget();
     }

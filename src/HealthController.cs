@@ -67,7 +67,7 @@ public class HealthController : MonoBehaviour
         currentHealth = maxHealth;
     }
     /// <summary>
-    /// Only redraws the health bar and never changes currentHealth.
+    /// Heals 50 when 50 or more is missing, then redraws the health bar.
     /// </summary>
     public void Heal()
     {
@@ -76,10 +76,11 @@ public class HealthController : MonoBehaviour
             healAmount = 0;
             healthBar.updateBar(currentHealth, maxHealth);
         }
-        else if(currentHealth == GetMaxHP() - 50)
+        else if(currentHealth <= GetMaxHP() - 50)
         {
             healAmount = 50;
-            healthBar.updateBar(currentHealth+healAmount, maxHealth);
+            currentHealth += healAmount;
+            healthBar.updateBar(currentHealth, maxHealth);
         }
         else if(currentHealth > GetMaxHP() - 50)
         {
