@@ -100,7 +100,7 @@ public class GameScene
         scene.Player.AddComponent<Collider2D>();
         GameObject hitboxPos = Make("HitboxPos", parent: scene.Player);
         scene.AttackPoint = Make("AttackPoint", x: 1, parent: hitboxPos);
-        scene.Weapon = Make("Weapon", x: 0.5f, parent: scene.Player);
+        scene.Weapon = Make("Weapon", parent: scene.Player);
         scene.Weapon.AddComponent<Animator>();
         scene.Weapon.AddComponent<AttackScript>();
         var playerController = scene.PlayerController = scene.Player.AddComponent<PlayerController>();
@@ -124,9 +124,9 @@ public class GameScene
         scene.Tower = Make("Tower", "Tower", layer: TowerLayer, x: 110);
         scene.Tower.AddComponent<Collider2D>();
         Wire(scene.Tower.AddComponent<TowerController>(), ("damagePopUpGenerator", popUps), ("GameOverUI", scene.GameOverUI));
-        scene.EnemyPrefab = Enemy<EnemyController2>("Enemy", EnemyLayer, ("health", 40), ("damage", 10), ("movSpeed", 2), ("attackRange", 1.5f), ("atkRate", 1f));
+        scene.EnemyPrefab = Enemy<EnemyController2>("Enemy", EnemyLayer, ("health", 40), ("damage", 5), ("movSpeed", 2), ("attackRange", 2.5f), ("atkRate", 1f));
         Engine.MakePrefab(scene.EnemyPrefab);
-        Enemy<EnemyController>("Old Enemy", OtherEnemyLayer, ("health", 40), ("damage", 5), ("movSpeed", 1), ("attackRange", 1.5f), ("atkRate", 2f))
+        Enemy<EnemyController>("Old Enemy", OtherEnemyLayer, ("health", 40), ("damage", 2), ("movSpeed", 1), ("attackRange", 2.5f), ("atkRate", 2f))
             .transform.position = new Vector3(120, 6, 0);
         GameObject spawner = Make("EnemySpawner");
         Wire(spawner.AddComponent<EnemySpawnerController>(), ("enemy", scene.EnemyPrefab), ("spawnerPos", Make("SpawnerPos", x: 125).transform),
