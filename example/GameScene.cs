@@ -222,6 +222,8 @@ public class GameScene
         string name = words.Length == 2 ? words[1] : "";
         switch (words.FirstOrDefault())
         {
+            case null:
+                return null;
             case "wait" when seconds:
                 Run(numbers[0]);
                 return null;
@@ -243,14 +245,12 @@ public class GameScene
                 Frame();
                 return null;
             case "button" when buttons.ContainsKey(name):
+            case "hover" when hovers.ContainsKey(name):
                 if (!buttons[name].control.activeInHierarchy)
                 {
                     return "error: " + name + " is not on the screen";
                 }
-                buttons[name].click();
-                return null;
-            case "hover" when hovers.ContainsKey(name) && buttons[name].control.activeInHierarchy:
-                hovers[name].enter();
+                (words[0] == "button" ? buttons[name].click : hovers[name].enter)();
                 return null;
             case "leave" when hovers.ContainsKey(name):
                 hovers[name].leave();

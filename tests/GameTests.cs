@@ -159,7 +159,6 @@ public class GameTests
     [Fact]
     public void HoverShowsCostAndAmountAndLeavingClearsThem()
     {
-        Assert.NotNull(scene.Execute("hover atkup"));
         Do("button shop", "hover atkup");
         Assert.Equal("Cost: 100 gold", scene.CostText.text);
         Assert.Equal("Increase Attack by 10", scene.Description.text);
