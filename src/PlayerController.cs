@@ -205,9 +205,8 @@ public class PlayerController : MonoBehaviour
         if(Time.time >= nextAtkTime)
         {
             Attack();
-            // The auto attack gap is atkRate minus 1 second, so atkRate 2 waits 1 second, unlike
-            // the 1 / atkRate used for clicks.
-            nextAtkTime = Time.time + (atkRate - 1f);
+            // The auto attack gap is 1 / atkRate, as for clicks.
+            nextAtkTime = Time.time + 1f / atkRate;
         }
         yield return null;
     }

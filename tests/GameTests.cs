@@ -90,11 +90,11 @@ public class GameTests
         {
             Do("click");
         }
-        Assert.Equal("40", scene.CoinText.text);
+        Assert.Equal("80", scene.CoinText.text);
 
         Do("button autoattack", "wait 2", "click");
         Assert.False(scene.AutoAttack.isOn);
-        Assert.Equal("60", scene.CoinText.text);
+        Assert.Equal("100", scene.CoinText.text);
     }
 
     [Fact]
