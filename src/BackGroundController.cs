@@ -20,9 +20,9 @@ public class BackGroundController : MonoBehaviour
     void FixedUpdate()
     {
         moving += speed * Time.deltaTime * parallaxEffect;
-        // When the offset carries the sprite's right edge past its own width, the offset resets so
-        // the background snaps back to its start and loops.
-        if (length < startPos + moving) {
+        // When the offset passes the sprite's width, the offset resets so the background snaps
+        // back to its start and loops.
+        if (length < moving) {
             moving = 0;
             transform.position = new Vector3(0, transform.position.y , transform.position.z);
         }
