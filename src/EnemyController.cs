@@ -131,7 +131,8 @@ public class EnemyController : MonoBehaviour
         Gizmos.DrawSphere(attackPoint.position, attackRange);
     }
     /// <summary>
-    /// Damage and the popup apply even during the short delay before a dead enemy is destroyed.
+    /// Damage and the popup apply even during the short delay before a dead enemy is destroyed;
+    /// only the hit that takes health to zero or below calls Die.
     /// </summary>
     public void TakeDamage(int dame)
     {
@@ -140,7 +141,7 @@ public class EnemyController : MonoBehaviour
         Vector2 pos = new Vector2(transform.position.x, transform.position.y + 2f);
         string popUpText = dame.ToString();
         damagePopUpGenerator.GetComponent<DamagePopUpGenerator>().CreatePopUp(pos, popUpText);
-        if(health <= 0)
+        if(health <= 0 && health + dame > 0)
         {
             Die();
         }

@@ -131,7 +131,7 @@ public class EnemyController2 : MonoBehaviour
         Vector2 pos = new Vector2(transform.position.x, transform.position.y + 2f);
         string popUpText = dame.ToString();
         damagePopUpGenerator.GetComponent<DamagePopUpGenerator>().CreatePopUp(pos, popUpText);
-        if(health <= 0)
+        if(health <= 0 && health + dame > 0)
         {
             Die();
         }
