@@ -168,10 +168,10 @@ public class PlayerController : MonoBehaviour
         animator.SetTrigger("Attack");
         // Every enemy inside the circle is hit, and each one must have an EnemyController2
         // component.
-        Collider2D[] enemy = Physics2D.OverlapCircleAll(attackPoint.position, attackRange, enemyLayer);
-        foreach(Collider2D player in enemy)
+        Collider2D[] enemies = Physics2D.OverlapCircleAll(attackPoint.position, attackRange, enemyLayer);
+        foreach(Collider2D enemy in enemies)
         {
-            player.GetComponent<EnemyController2>().TakeDamage(damage);
+            enemy.GetComponent<EnemyController2>().TakeDamage(damage);
         }
         // Only one dummy is hit per swing, even if several overlap the circle.
         Collider2D dummy = Physics2D.OverlapCircle(attackPoint.position, attackRange, dummyLayer);
