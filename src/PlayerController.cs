@@ -136,8 +136,7 @@ public class PlayerController : MonoBehaviour
     }
     void Teleport(Vector2 teleportPoint)
     {
-        Vector2 tpPoint = teleportPoint;
-        transform.position = tpPoint;
+        transform.position = teleportPoint;
     }
     public int GetDamage()
     {
