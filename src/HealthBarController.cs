@@ -14,7 +14,7 @@ public class HealthBarController : MonoBehaviour
     public void updateBar(int currentValue, int maxValue)
     {
         // A maxValue of zero makes this division give infinity or NaN.
-        fillBar.fillAmount = (float)currentValue / (float)maxValue;
+        fillBar.fillAmount = (float)currentValue / maxValue;
         valueText.text = currentValue.ToString() + " / " + maxValue.ToString();
     }
 

@@ -52,7 +52,7 @@ public class HpPotionCooldown : MonoBehaviour
 
     public void updateBar(int currentValue, int maxValue)
     {
-        fillBar.fillAmount = (float)currentValue / (float)maxValue;
+        fillBar.fillAmount = (float)currentValue / maxValue;
     }
     void Healing()
     {
